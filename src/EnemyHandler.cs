@@ -59,7 +59,7 @@ public class enemyHandler : MonoBehaviour
 
     public void OnGUI()
     {
-        if (GamePlayManager.instance.currentState == GamePlayManager.State.REFUSING && !GamePlayManager.instance.settingsCan)
+        if (GamePlayManager.instance.currentState == GameState.Play && !GamePlayManager.instance.settingsCan)
         {
             // The bar's left edge sits a third of the scale left of the enemy and half the scale
             // above it. The y value is flipped below because GUI space starts at the top left.

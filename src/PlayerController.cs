@@ -98,7 +98,7 @@ public class PlayerController : MonoBehaviour
     }
 
      public void OnGUI()
-    {   if (GamePlayManager.instance.currentState==GameState.Playing && !GamePlayManager.instance.settingsCan)
+    {   if (GamePlayManager.instance.currentState==GameState.Play && !GamePlayManager.instance.settingsCan)
         {
         var pos = Camera.main.WorldToScreenPoint(transform.position-new Vector3(transform.localScale.x/3,-transform.localScale.y/2));
         gs.normal.background=greenTx;
@@ -318,8 +318,8 @@ public class PlayerController : MonoBehaviour
       curPos.x = x;
       curPos.y = y;
 
-      // The state check makes this fire once, since afterwards the state is no longer Playing.
-      if (curPos.x == Grid.instance.finishPoint.x && curPos.y == Grid.instance.finishPoint.y && GamePlayManager.instance.currentState == GameState.Playing)
+      // The state check makes this fire once, since afterwards the state is no longer Play.
+      if (curPos.x == Grid.instance.finishPoint.x && curPos.y == Grid.instance.finishPoint.y && GamePlayManager.instance.currentState == GameState.Play)
       {
         Time.timeScale = 0;
         GamePlayManager.instance.SetGameState(GameState.LevelComplete);

@@ -11,11 +11,11 @@ using System.Linq;
 /// Builds the level-select grid with one button per level, taking stars and locks from saved
 /// progress.
 /// </summary>
-public class ShopPanel : MonoBehaviour {
+public class LevelChoicePanel : MonoBehaviour {
 
   public GameObject levelPrefab;
   private bool loaded = false;
-  public static ShopPanel instance;
+  public static LevelChoicePanel instance;
   public Text overallGold;
   public Text overallStars;
 

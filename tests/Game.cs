@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// A fresh start of the player with its own prefs file, driven by the player's commands; what the
+/// game prints is caught.
+/// </summary>
+public sealed class Game : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "maze-test-" + Guid.NewGuid().ToString("N"));
+    private readonly TextWriter console = Console.Out;
+    private readonly StringWriter output = new StringWriter();
+    public readonly Player Player;
+
+    public Game(string scene = "menu", int seed = 1)
+    {
+        Directory.CreateDirectory(folder);
+        Console.SetOut(output);
+        UnityEngine.Random.InitState(seed);
+        Player = new Player(scene, PrefsFile);
+    }
+
+    public string PrefsFile { get { return Path.Combine(folder, "prefs.txt"); } }
+
+    public string Folder { get { return folder; } }
+
+    /// <summary>The menu with a name given and the tutorial skipped, then level N clicked.</summary>
+    public static Game AtLevel(int level)
+    {
+        var game = new Game();
+        game.Do("type Name Tester", "click Ok", "click Play", "click Skip", "click LevelButton(Clone)#" + level);
+        return game;
+    }
+
+    /// <summary>Runs the commands; returns what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        var before = output.ToString().Length;
+        foreach (string command in commands) Player.Execute(command);
+        return output.ToString().Substring(before);
+    }
+
+    public string Show() { return Do("show"); }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Directory.Delete(folder, true);
+    }
+}
