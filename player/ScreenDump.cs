@@ -102,7 +102,8 @@ public static class ScreenDump
     private static char Symbol(SpriteRenderer sr, Dictionary<string, char> legend, out string key)
     {
         string name = sr.gameObject.name.Replace("(Clone)", "");
-        key = sr.gameObject.name + (name == "Tile" && sr.sprite != null ? " sprite " + sr.sprite.name : "");
+        MonoBehaviour script = sr.GetComponent<MonoBehaviour>();
+        key = sr.gameObject.name + (script != null ? " [" + script.GetType().Name + "]" : "") + (name == "Tile" && sr.sprite != null ? " sprite " + sr.sprite.name : "");
         if (legend.TryGetValue(key, out char known)) return known;
         var preferred = new List<char>();
         if (sr.GetComponent<PlayerController>() != null) preferred.Add('@');

@@ -491,11 +491,11 @@ public class PlayerController : MonoBehaviour
           // the one between. If none qualifies, the enemy spawns on the hero's own cell.
           if (x>1 && Grid.instance.currentLevel.map[x-2,y]!=1)
             x-=2;
-          else if (x<Grid.instance.xSize-1 && Grid.instance.currentLevel.map[x+2,y]!=1)
+          else if (x<Grid.instance.xSize-2 && Grid.instance.currentLevel.map[x+2,y]!=1)
             x+=2;
           else if (y>1 && Grid.instance.currentLevel.map[x,y-2]!=1)
             y-=2;
-          else if (y<Grid.instance.ySize-1 && Grid.instance.currentLevel.map[x,y+2]!=1)
+          else if (y<Grid.instance.ySize-2 && Grid.instance.currentLevel.map[x,y+2]!=1)
             y+=2;
 
           GameObject en = Grid.instance.SpawnEnemy(x, y);

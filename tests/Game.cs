@@ -10,14 +10,23 @@ public sealed class Game : IDisposable
 {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "maze-test-" + Guid.NewGuid().ToString("N"));
     private readonly TextWriter console = Console.Out;
+    private readonly string workingFolder = Environment.CurrentDirectory;
     private readonly StringWriter output = new StringWriter();
-    public readonly Player Player;
+    public Player Player { get; private set; }
 
+    /// <summary>Starts at the scene; the working folder is the game's own, where it writes files.</summary>
     public Game(string scene = "menu", int seed = 1)
     {
         Directory.CreateDirectory(folder);
+        Environment.CurrentDirectory = folder;
         Console.SetOut(output);
         UnityEngine.Random.InitState(seed);
+        Player = new Player(scene, PrefsFile);
+    }
+
+    /// <summary>A second start of the program with the same prefs file.</summary>
+    public void Restart(string scene = "menu")
+    {
         Player = new Player(scene, PrefsFile);
     }
 
@@ -46,6 +55,7 @@ public sealed class Game : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        Environment.CurrentDirectory = workingFolder;
         Directory.Delete(folder, true);
     }
 }

@@ -224,8 +224,10 @@ namespace UnityEngine
             string dir = Path.Combine(Root, path);
             if (Directory.Exists(dir))
             {
+                // Numbered names in number order: 2 before 10.
                 found.AddRange(Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
-                    .OrderBy(f => f, StringComparer.Ordinal).Select(LoadFile).Where(o => o != null));
+                    .OrderBy(f => Path.GetDirectoryName(f), StringComparer.Ordinal).ThenBy(f => f.Length).ThenBy(f => f, StringComparer.Ordinal)
+                    .Select(LoadFile).Where(o => o != null));
             }
             found.AddRange(prefabs.Where(p => p.Key.StartsWith(path + "/")).OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Value));
             return found.ToArray();
