@@ -252,6 +252,9 @@ public static class Scenes
         UI("Fire", play.transform).AddComponent<GunMobile>();
         UI("Swipe", play.transform).AddComponent<Swipe>();
 
+        // Before the other "Levels" objects, so that GameObject.Find("Levels") finds the panel.
+        gm.levelMenu = LevelMenu(gm.OnLevelChoiceClick).GetComponent<Canvas>();
+
         GameObject pause = Canvas("PauseMenu", false);
         gm.pauseMenu = pause.GetComponent<Canvas>();
         Button("Resume", pause.transform, gm.OnReturnGame);
@@ -259,8 +262,6 @@ public static class Scenes
         Button("Levels", pause.transform, gm.OnLevelMenuButton);
         Button("Quit", pause.transform, gm.OnQuitButton);
         Button("Facebook", pause.transform, gm.OnFacebookButton);
-
-        gm.levelMenu = LevelMenu(gm.OnLevelChoiceClick).GetComponent<Canvas>();
 
         GameObject complete = Canvas("LevelComplete", false);
         gm.levelComplete = complete.GetComponent<Canvas>();
