@@ -52,6 +52,9 @@ public sealed class Game : IDisposable
 
     public string Show() { return Do("show"); }
 
+    /// <summary>All that the game printed so far.</summary>
+    public string Printed { get { return output.ToString(); } }
+
     public void Dispose()
     {
         Console.SetOut(console);

@@ -38,7 +38,7 @@ namespace UnityEngine
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -186,7 +186,6 @@ namespace UnityEngine
         public int height { get; }
 
         public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
         public void Apply() { }
     }
 
@@ -279,7 +278,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAnchor { UpperLeft, MiddleCenter }
+    public enum TextAnchor { MiddleCenter }
 
     public class GUIStyleState
     {
@@ -300,7 +299,6 @@ namespace UnityEngine
         {
             public Rect rect;
             public string text;
-            public Color color;
         }
 
         internal static readonly List<DrawnBox> boxes = new List<DrawnBox>();
@@ -309,8 +307,7 @@ namespace UnityEngine
 
         public static void Box(Rect position, string text, GUIStyle style)
         {
-            Texture2D bg = style.normal.background;
-            boxes.Add(new DrawnBox { rect = position, text = text, color = bg == null ? new Color(0, 0, 0, 0) : bg.GetPixel(0, 0) });
+            boxes.Add(new DrawnBox { rect = position, text = text });
         }
     }
 
