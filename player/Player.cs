@@ -17,7 +17,13 @@ public class Player
             if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
             else scene = args[i];
         }
-        var player = new Player(scene, prefs);
+        Player player;
+        try { player = new Player(scene, prefs); }
+        catch (ArgumentException e)
+        {
+            Console.WriteLine(e.Message);
+            return 1;
+        }
         string line;
         while ((line = Console.ReadLine()) != null)
         {
