@@ -171,7 +171,7 @@ public class LevelTests
         string screen = game.Do("frames", "show");
         string[] effects = { "Enemy Spawned!", "5 Coins", "Speed Up", "Time Freeze", "Ammo", "Berserk" };
         Assert.True(effects.Any(e => screen.Contains("\"" + e + "\"")) || GameObject.Find("Indicator(Clone)") != null);
-        Assert.Empty(GameObject.FindGameObjectsWithTag("Surprise").Where(s => s.transform.position == Centre(1, 7)));
+        Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("Surprise"), s => s.transform.position == Centre(1, 7));
     }
 
     [Fact]
