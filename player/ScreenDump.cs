@@ -49,21 +49,21 @@ public static class ScreenDump
         return found;
     }
 
-    private static string Content(GameObject go)
+    private static string Content(GameObject go, string label)
     {
         if (go.GetComponent<Button>() is Button b)
         {
             string caption = go.GetComponentInChildren<Text>()?.text ?? go.GetComponentInChildren<TMP_Text>()?.text;
-            return "[" + "{0}" + (caption == null ? "" : ": " + caption) + "]" + (b.interactable ? "" : " (disabled)");
+            return "[" + label + (caption == null ? "" : ": " + caption) + "]" + (b.interactable ? "" : " (disabled)");
         }
         bool onButton = go.transform.parent != null && go.transform.parent.GetComponent<Button>() != null;
         if (onButton && (go.GetComponent<Text>() != null || go.GetComponent<TMP_Text>() != null)) return null;
-        if (go.GetComponent<InputField>() is InputField f) return "{0}: [input \"" + f.text + "\"]";
-        if (go.GetComponent<TMP_InputField>() is TMP_InputField tf) return "{0}: [input \"" + tf.text + "\"]";
-        if (go.GetComponent<Slider>() is Slider s) return "{0}: [slider " + s.value + "]";
-        if (go.GetComponent<Text>() is Text t) return "{0}: \"" + t.text + "\"";
-        if (go.GetComponent<TMP_Text>() is TMP_Text tmp) return "{0}: \"" + tmp.text + "\"";
-        if (go.GetComponent<Image>() is Image img) return "{0}: image" + (img.sprite == null ? "" : " " + img.sprite.name) + (img.enabled ? "" : " (off)");
+        if (go.GetComponent<InputField>() is InputField f) return label + ": [input \"" + f.text + "\"]";
+        if (go.GetComponent<TMP_InputField>() is TMP_InputField tf) return label + ": [input \"" + tf.text + "\"]";
+        if (go.GetComponent<Slider>() is Slider s) return label + ": [slider " + s.value + "]";
+        if (go.GetComponent<Text>() is Text t) return label + ": \"" + t.text + "\"";
+        if (go.GetComponent<TMP_Text>() is TMP_Text tmp) return label + ": \"" + tmp.text + "\"";
+        if (go.GetComponent<Image>() is Image img) return label + ": image" + (img.sprite == null ? "" : " " + img.sprite.name) + (img.enabled ? "" : " (off)");
         return null;
     }
 
@@ -73,9 +73,9 @@ public static class ScreenDump
         var all = Reachable();
         foreach (var (go, depth) in all)
         {
-            string content = Content(go);
+            string content = Content(go, Label(go, all));
             if (depth == 0) sb.AppendLine("== " + go.name + " ==");
-            if (content != null) sb.AppendLine(new string(' ', 2 * depth) + string.Format(content, Label(go, all)));
+            if (content != null) sb.AppendLine(new string(' ', 2 * depth) + content);
         }
         foreach (GUI.DrawnBox box in GUI.Drawn.Where(b => b.text != string.Empty))
             sb.AppendLine("gui box at (" + (int)box.rect.x + ", " + (int)box.rect.y + "): " + box.text);

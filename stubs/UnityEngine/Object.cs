@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             if (original is Component c)
             {
-                GameObject copy = Cloner.Clone(c.gameObject, out var map);
+                Cloner.Clone(c.gameObject, out var map);
                 return (T)map[c];
             }
             return (T)(Object)Cloner.Clone((GameObject)(Object)original, out _);
