@@ -33,7 +33,7 @@ public class Settings : MonoBehaviour
         {
             PlayerPrefs.SetString("name", nameInput.text); 
         }
-        gameObject.SetActive(false);
+        OnCancelButton();
     }
 
     public void OnCancelButton()
@@ -42,7 +42,7 @@ public class Settings : MonoBehaviour
         if(GamePlayManager.instance != null)
             GamePlayManager.instance.settingsCan = false;
 
-        // Cancel resumes time; Save does not.
+        // Closing the panel, by Cancel or Save, resumes time.
         Time.timeScale = 1;
     }
 

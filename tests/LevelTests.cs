@@ -306,6 +306,12 @@ public class LevelTests
         Assert.DoesNotContain("gui box", game.Show());
         game.Do("click Cancel");
         Assert.Contains("gui box", game.Show());
+        game.Do("click Settings", "type Name Cleo", "click Save");
+        Assert.Equal("Cleo", PlayerPrefs.GetString("name"));
+        time = UIAccess.instance.timeCurrent;
+        game.Do("frames 10");
+        Assert.True(UIAccess.instance.timeCurrent > time);
+        Assert.Contains("gui box", game.Show());
 
         Assert.Contains("open url: https://www.facebook.com/sharer/sharer.php?u=https://gamepage.example/maze", game.Do("click Pause", "click Facebook"));
 
