@@ -16,8 +16,8 @@ public class GameOverHandler : MonoBehaviour
     void Start()
     {
         videoAd = RewardBasedVideoAd.Instance;
-        // The handlers are attached once here. The video button stays disabled until a video has
-        // loaded.
+        // The handlers are attached here and detached in OnDestroy. The video button stays disabled
+        // until a video has loaded.
         videoAd.OnAdLoaded += OnVideoLoaded;
         videoAd.OnAdRewarded += OnVideoRewarded;
         RequestAd();
@@ -62,6 +62,11 @@ public class GameOverHandler : MonoBehaviour
     {
         // Only OnVideoLoaded turns the button back on.
         videoButton.interactable = false;
+    }
+    private void OnDestroy()
+    {
+        videoAd.OnAdLoaded -= OnVideoLoaded;
+        videoAd.OnAdRewarded -= OnVideoRewarded;
     }
     public void OnResetButton()
     {

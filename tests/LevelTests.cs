@@ -400,7 +400,15 @@ public class LevelTests
         game.Do("frames", "click Restart");
         Assert.Equal(loads + 1, Host.SceneLoads);
 
-        UIAccess.instance.AddLives(-3);
+        // Only the reloaded level's panel answers the next video: one life, one message.
+        UIAccess.instance.lives = 1;
+        Hero.DecreaseHP(100);
+        int shown = Count<TextInfoObject>();
+        screen = game.Do("frames", "click Video", "show");
+        Assert.Contains("Lives: \"1\"", screen);
+        Assert.Equal(shown + 1, Count<TextInfoObject>());
+
+        UIAccess.instance.AddLives(-1);
         game.Do("frames", "click Levels");
         Assert.Contains("== LevelMenu ==", game.Show());
     }
