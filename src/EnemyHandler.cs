@@ -110,6 +110,7 @@ public class enemyHandler : MonoBehaviour
         if (targets.Count > 1)
         {
             target = targets[1];
+            cnt = 2;
         }
         else
         {

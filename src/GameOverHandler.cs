@@ -20,6 +20,7 @@ public class GameOverHandler : MonoBehaviour
         // until a video has loaded.
         videoAd.OnAdLoaded += OnVideoLoaded;
         videoAd.OnAdRewarded += OnVideoRewarded;
+        videoAd.OnAdClosed += OnVideoClosed;
         RequestAd();
     }
 
@@ -39,6 +40,12 @@ public class GameOverHandler : MonoBehaviour
         // Normal time is restored before the panel hides.
         Time.timeScale = 1;
         gameObject.SetActive(false);
+    }
+
+    private void OnVideoClosed(object sender, EventArgs e)
+    {
+        // A video closed before its reward leaves the panel open, so the next one is requested now.
+        if (gameObject.activeSelf) RequestAd();
     }
 
     private void OnVideoLoaded(object sender, EventArgs e)
@@ -67,6 +74,7 @@ public class GameOverHandler : MonoBehaviour
     {
         videoAd.OnAdLoaded -= OnVideoLoaded;
         videoAd.OnAdRewarded -= OnVideoRewarded;
+        videoAd.OnAdClosed -= OnVideoClosed;
     }
     public void OnResetButton()
     {

@@ -56,7 +56,7 @@ public class GamePlayManager : MonoBehaviour
 
             go.GetComponent<PlayerController>().dir = PlayerController.Direction.zero;
             go.GetComponent<PlayerController>().nextDir = PlayerController.Direction.zero;
-            go.GetComponent<PlayerController>().target = transform.position;
+            go.GetComponent<PlayerController>().target = go.transform.position;
 
             Weapon actWeapon = levelHandler.instance.weaponList[(PlayerPrefsHandler.GetCurrentWeapon() - 1)];
             Gun gun = go.GetComponent<Gun>();

@@ -80,20 +80,18 @@ public class MainController : MonoBehaviour
 
             if (Input.touchSupported && Input.touchCount > 0)
             {
-                Vector2 touchPos = Input.touches[0].position;
+                Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
                 touchPos.x += 0.5f;
                 touchPos.y += 0.5f;
 
-                // Indices come from the mouse world position, not from touchPos, so touch painting
-                // lands wherever the pointer position maps.
-                int tx = (int)Math.Floor(mousePos.x);
-                int ty = (int)Math.Floor(mousePos.y);
+                int tx = (int)Math.Floor(touchPos.x);
+                int ty = (int)Math.Floor(touchPos.y);
                 if (tx >= 0 && tx < this.x && ty >= 0 && ty < this.y)
                 {
                     UnityEngine.Object o;
                     if (unityObjects.TryGetValue(currentIDPicked, out o))
                     {
-                        map[(int)mousePos.x, (int)mousePos.y].GetComponent<SpriteRenderer>().sprite = o as Sprite;
+                        map[tx, ty].GetComponent<SpriteRenderer>().sprite = o as Sprite;
                     }
                 }
             }
@@ -168,6 +166,7 @@ public class MainController : MonoBehaviour
 
         }
 
-        File.WriteAllText(@"C:\Users\FENVIDEX\Documents\Visual Studio 2015\Projects\Pacman\Assets\maps\map.txt", file);
+        Directory.CreateDirectory(Application.dataPath + "/maps");
+        File.WriteAllText(Application.dataPath + "/maps/map.txt", file);
     }
 }

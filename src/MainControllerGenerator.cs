@@ -89,18 +89,18 @@ public class MainControllerGenerator : MonoBehaviour
 
             if (Input.touchSupported && Input.touchCount > 0)
             {
-                Vector2 touchPos = Input.touches[0].position;
+                Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.touches[0].position);
                 touchPos.x += 0.5f;
                 touchPos.y += 0.5f;
 
-                int tx = (int)Math.Floor(mousePos.x);
-                int ty = (int)Math.Floor(mousePos.y);
+                int tx = (int)Math.Floor(touchPos.x);
+                int ty = (int)Math.Floor(touchPos.y);
                 if (tx >= 0 && tx < this.x && ty >= 0 && ty < this.y)
                 {
                     UnityEngine.Object o;
                     if (unityObjects.TryGetValue(currentIDPicked, out o))
                     {
-                        map[(int)mousePos.x, (int)mousePos.y].GetComponent<SpriteRenderer>().sprite = o as Sprite;
+                        map[tx, ty].GetComponent<SpriteRenderer>().sprite = o as Sprite;
                     }
                 }
             }
@@ -337,12 +337,12 @@ public class MainControllerGenerator : MonoBehaviour
 
         }
 
-        // The new file number is one more than the maps already loaded from Resources/Maps, so
-        // written files only count once Resources sees them.
-        int count = Resources.LoadAll<TextAsset>("Maps").Length;
+        // The new file number is one more than the maps in Resources/Maps, counted on disk, so a
+        // file written in this session counts too.
+        int count = Directory.GetFiles(Application.dataPath + "/Resources/Maps", "*.txt").Length;
 
         count++;
-        File.WriteAllText(@"C:\Users\FENVIDEX\Documents\Visual Studio 2015\Projects\Pacman\Assets\Resources\Maps\level_" + count + ".txt", file);
+        File.WriteAllText(Application.dataPath + "/Resources/Maps/level_" + count + ".txt", file);
 
         // The grid grows by two in each dimension after every second saved level.
         cnt++;

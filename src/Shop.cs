@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.Helper;
@@ -84,7 +85,7 @@ public class Shop : MonoBehaviour
                 
                 // Each row needs six comma-separated columns. The third is parsed as float and the
                 // rest as int.
-                var hero = new Hero(int.Parse(row[0]), int.Parse(row[1]), float.Parse(row[2]), int.Parse(row[3]), int.Parse(row[4]), int.Parse(row[5]));
+                var hero = new Hero(int.Parse(row[0]), int.Parse(row[1]), float.Parse(row[2], CultureInfo.InvariantCulture), int.Parse(row[3]), int.Parse(row[4]), int.Parse(row[5]));
                 hero.owned = PlayerPrefsHandler.GetOwnedHero(hero.nr);
                 levelHandler.instance.heroList.Add(hero);
 

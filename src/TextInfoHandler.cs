@@ -55,7 +55,7 @@ public class TextInfoHandler : MonoBehaviour
         var currentAlpha = c.a;
         // Alpha falls in stepDiv steps spread over duration, after a 0.1 s hold. For example,
         // alpha 1, duration 1 and stepDiv 20 gives 0.05 every 0.05 s. stepDiv must be above zero.
-        var step = currentAlpha / duration / stepDiv;
+        var step = currentAlpha / stepDiv;
         yield return new WaitForSeconds(0.1f);
         while (c.a > 0)
         {

@@ -4,6 +4,7 @@ using GoogleMobileAds.Api;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -38,7 +39,7 @@ public class levelHandler : MonoBehaviour
             {
                 string t = heroTXT.Replace("\n", string.Empty);
                 string[] c = t.Split(',');
-                instance.heroList.Add(new Hero(int.Parse(c[0]), int.Parse(c[1]), float.Parse(c[2]), int.Parse(c[3]), int.Parse(c[4]), int.Parse(c[5])));
+                instance.heroList.Add(new Hero(int.Parse(c[0]), int.Parse(c[1]), float.Parse(c[2], CultureInfo.InvariantCulture), int.Parse(c[3]), int.Parse(c[4]), int.Parse(c[5])));
             }
             // Sorted by nr, so list order follows nr rather than file order.
             instance.heroList.Sort(new hero2listComparer());
@@ -61,7 +62,7 @@ public class levelHandler : MonoBehaviour
                 string t = heroTXT.Replace("\n", string.Empty);
                 string[] c = t.Split(',');
                 // Enemy lines hold five fields instead of six.
-                instance.enemiesList.Add(new Enemy(int.Parse(c[0]), int.Parse(c[1]), float.Parse(c[2]), int.Parse(c[3]), int.Parse(c[4])));
+                instance.enemiesList.Add(new Enemy(int.Parse(c[0]), int.Parse(c[1]), float.Parse(c[2], CultureInfo.InvariantCulture), int.Parse(c[3]), int.Parse(c[4])));
             }
             instance.enemiesList.Sort(new enemylistComparer());
         }
@@ -142,7 +143,10 @@ public class levelHandler : MonoBehaviour
         if (numGMs == 1)
             DontDestroyOnLoad(gameObject);
         else
+        {
             Destroy(gameObject);
+            return;
+        }
         TextAsset[] list = Resources.LoadAll<TextAsset>("Maps");
 
         levelsFile = list.ToList();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,8 @@ public sealed class Game : IDisposable
     private readonly TextWriter console = Console.Out;
     private readonly string workingFolder = Environment.CurrentDirectory;
     private readonly StringWriter output = new StringWriter();
+    private static readonly string maps = Path.Combine(Application.dataPath, "Resources", "Maps");
+    private readonly string[] mapsBefore = Directory.GetFiles(maps);
     public Player Player { get; private set; }
 
     /// <summary>Starts at the scene; the working folder is the game's own, where it writes files.</summary>
@@ -60,5 +63,7 @@ public sealed class Game : IDisposable
         Console.SetOut(console);
         Environment.CurrentDirectory = workingFolder;
         Directory.Delete(folder, true);
+        // Levels that the generator saved beside the game's own are removed.
+        foreach (string map in Directory.GetFiles(maps).Except(mapsBefore)) File.Delete(map);
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Assets.Scripts;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -57,7 +59,12 @@ public class LevelTests
     [Fact]
     public void LevelStartsWithTheMazeTheHeroTheHudAndPatrollingEnemies()
     {
+        // The settings files read the same where the decimal separator is a comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         using var game = Game.AtLevel(1);
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(new[] { 1f, 1.5f, 2f }, levelHandler.instance.enemiesList.Select(e => e.speed));
         game.Do("frames 5");
         string[] rows = Resources.Load<TextAsset>("Maps/level_1").text.Split("\r\n");
         var walls = new HashSet<(int, int)>();
@@ -387,6 +394,10 @@ public class LevelTests
         Assert.DoesNotContain("[Video] (disabled)", screen);
         Assert.Equal(0f, Time.timeScale);
 
+        // A video closed before its end gives no life, and another one is ready.
+        RewardBasedVideoAd.Instance.closeEarly = true;
+        Assert.Contains("== GameOver ==", game.Do("click Video", "show"));
+        RewardBasedVideoAd.Instance.closeEarly = false;
         screen = game.Do("click Video", "show");
         Assert.Contains("rewarded video shown", screen);
         Assert.Contains("Lives: \"1\"", screen);

@@ -110,6 +110,10 @@ public class MenuTests
         game.Do("click LevelButton(Clone)#2");
         Assert.Equal("level", Host.CurrentScene);
         Assert.Equal(2, Grid.instance.currentLevel.nr);
+
+        // A menu loaded beside the kept level handler leaves that handler in charge.
+        game.Do("load menu", "click Play", "click LevelButton(Clone)#1");
+        Assert.Contains("Ammo: \"10/10\"", game.Show());
     }
 
     [Fact]

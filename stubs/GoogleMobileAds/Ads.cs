@@ -1,6 +1,7 @@
 // Stand-in for the Google Mobile Ads plug-in, written for this project: a plain ad service with
 // no network. Loads succeed at once; showing an interstitial prints that an ad was shown and
-// closes it; showing a rewarded video rewards it.
+// closes it; showing a rewarded video rewards it, unless a test has the viewer close it early,
+// and closes it.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -73,6 +74,10 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        /// <summary>Set by a test: the viewer closes each video before its end, with no reward.</summary>
+        public bool closeEarly;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
@@ -87,7 +92,8 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             Console.WriteLine("rewarded video shown");
-            OnAdRewarded?.Invoke(this, new Reward());
+            if (!closeEarly) OnAdRewarded?.Invoke(this, new Reward());
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -191,13 +191,16 @@ namespace UnityEngine
 
     /// <summary>
     /// Loads from the Resources folder beside the program: .txt as TextAsset, .png as Sprite (the
-    /// picture is not read), and GameObject prefabs registered by the player.
+    /// picture is not read), and GameObject prefabs registered by the player. As in a built game,
+    /// the files are those there at the start; files written while the program runs are not seen.
     /// </summary>
     public static class Resources
     {
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
-        private static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+        private static string Root { get { return Path.Combine(Application.dataPath, "Resources"); } }
+
+        private static readonly string[] files = Directory.Exists(Root) ? Directory.GetFiles(Root, "*", SearchOption.AllDirectories) : new string[0];
 
         public static void RegisterPrefab(string path, GameObject prefab)
         {
@@ -221,13 +224,10 @@ namespace UnityEngine
         {
             var found = new List<Object>();
             string dir = Path.Combine(Root, path);
-            if (Directory.Exists(dir))
-            {
-                // Numbered names in number order: 2 before 10.
-                found.AddRange(Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
-                    .OrderBy(f => Path.GetDirectoryName(f), StringComparer.Ordinal).ThenBy(f => f.Length).ThenBy(f => f, StringComparer.Ordinal)
-                    .Select(LoadFile).Where(o => o != null));
-            }
+            // Numbered names in number order: 2 before 10.
+            found.AddRange(files.Where(f => f.StartsWith(dir + Path.DirectorySeparatorChar))
+                .OrderBy(f => Path.GetDirectoryName(f), StringComparer.Ordinal).ThenBy(f => f.Length).ThenBy(f => f, StringComparer.Ordinal)
+                .Select(LoadFile).Where(o => o != null));
             found.AddRange(prefabs.Where(p => p.Key.StartsWith(path + "/")).OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Value));
             return found.ToArray();
         }
@@ -240,9 +240,8 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             if (prefabs.TryGetValue(path, out GameObject prefab)) return prefab as T;
-            string dir = Path.GetDirectoryName(Path.Combine(Root, path));
-            if (!Directory.Exists(dir)) return null;
-            string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+            string start = Path.Combine(Root, path) + ".";
+            string file = files.Where(f => f.StartsWith(start) && Path.GetDirectoryName(f) == Path.GetDirectoryName(start)).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
             return file == null ? null : LoadFile(file) as T;
         }
     }
@@ -353,6 +352,9 @@ namespace UnityEngine
 
     public static class Application
     {
+        /// <summary>The folder that holds Resources: the program's own.</summary>
+        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+
         public static void OpenURL(string url) { Console.WriteLine("open url: " + url); }
 
         public static void Quit() { Host.QuitRequested = true; }
