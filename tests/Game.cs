@@ -14,6 +14,7 @@ public sealed class Game : IDisposable
     private readonly string workingFolder = Environment.CurrentDirectory;
     private readonly StringWriter output = new StringWriter();
     private static readonly string maps = Path.Combine(Application.dataPath, "Resources", "Maps");
+    private static readonly string editorMaps = Path.Combine(Application.dataPath, "maps");
     private readonly string[] mapsBefore = Directory.GetFiles(maps);
     public Player Player { get; private set; }
 
@@ -63,7 +64,9 @@ public sealed class Game : IDisposable
         Console.SetOut(console);
         Environment.CurrentDirectory = workingFolder;
         Directory.Delete(folder, true);
-        // Levels that the generator saved beside the game's own are removed.
+        // What the editors saved in the game's data folder is removed: the editor's maps folder and
+        // the levels that the generator saved beside the game's own.
+        if (Directory.Exists(editorMaps)) Directory.Delete(editorMaps, true);
         foreach (string map in Directory.GetFiles(maps).Except(mapsBefore)) File.Delete(map);
     }
 }
