@@ -20,22 +20,23 @@ public class FireBall : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        // Codes 0, 1 and 4 move right and 2, 3 move left; any other value leaves the ball still.
+        // Right, up and zero move the ball along its own right, left and down along its left (Gun
+        // turns up and down balls by 90 degrees); any other value leaves the ball still.
         switch(direction)
         {
-            case 1:
+            case (int)PlayerController.Direction.up:
                 transform.Translate(Vector3.right * maxSpeed * Time.deltaTime);
                 break;
-            case 0:
+            case (int)PlayerController.Direction.right:
                 transform.Translate(Vector3.right * maxSpeed * Time.deltaTime);
                 break;
-            case 3:
+            case (int)PlayerController.Direction.down:
                 transform.Translate(Vector3.left * maxSpeed * Time.deltaTime);
                 break;
-            case 2:
+            case (int)PlayerController.Direction.left:
                 transform.Translate(Vector3.left * maxSpeed * Time.deltaTime);
                 break;
-            case 4:
+            case (int)PlayerController.Direction.zero:
                 transform.Translate(Vector3.right * maxSpeed * Time.deltaTime);
                 break;
         }

@@ -31,7 +31,7 @@ public class Gun : MonoBehaviour
                     PlayerController heroScript = GetComponent<PlayerController>();
 
                     ball.GetComponent<FireBall>().direction = (int)heroScript.dir;
-                    if ((int)heroScript.dir == 0 || (heroScript.dir == PlayerController.Direction.zero))
+                    if (heroScript.dir == PlayerController.Direction.right || (heroScript.dir == PlayerController.Direction.zero))
                         ball.transform.localRotation = Quaternion.Euler(Vector3.forward * 0);
                     else if (heroScript.dir == PlayerController.Direction.down)
                         ball.transform.localRotation = Quaternion.Euler(Vector3.forward * 90);
