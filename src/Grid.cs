@@ -106,11 +106,11 @@ public class Grid : MonoBehaviour
                     temp.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
                     temp.transform.SetParent(transform, true);
                 }
-                else if (currentLevel.map[i, j] == 2) // Enemy
+                else if (currentLevel.map[i, j] == 2) // Coin
                 {
-                    GameObject EnemyPref = Instantiate(objects[2]);
-                    EnemyPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
-                    EnemyPref.transform.SetParent(transform);
+                    GameObject coinPref = Instantiate(objects[2]);
+                    coinPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
+                    coinPref.transform.SetParent(transform);
                 }
                 else if (currentLevel.map[i, j] == 3) // Exit
                 {
@@ -132,17 +132,17 @@ public class Grid : MonoBehaviour
                     startPoint.x = i;
                     startPoint.y = j;
                 }
-                else if (currentLevel.map[i, j] == 8) // Target Wall
+                else if (currentLevel.map[i, j] == 8) // Boots
                 {
-                    GameObject targetPref = Instantiate(objects[8]);
-                    targetPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
-                    targetPref.transform.SetParent(transform);
+                    GameObject bootsPref = Instantiate(objects[8]);
+                    bootsPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
+                    bootsPref.transform.SetParent(transform);
                 }
-                else if (currentLevel.map[i, j] == 9) // Bomb Wall
+                else if (currentLevel.map[i, j] == 9) // Clock
                 {
-                    GameObject bombPref = Instantiate(objects[9]);
-                    bombPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
-                    bombPref.transform.SetParent(transform);
+                    GameObject clockPref = Instantiate(objects[9]);
+                    clockPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
+                    clockPref.transform.SetParent(transform);
                 }
                 else if (currentLevel.map[i, j] == 7) // Enemy 
                 {
@@ -174,11 +174,11 @@ public class Grid : MonoBehaviour
                     surprisePref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
                     surprisePref.transform.SetParent(transform);
                 }
-                else if (currentLevel.map[i, j] == 11) // Health
+                else if (currentLevel.map[i, j] == 11) // Berserk
                 {
-                    GameObject ammoPref = Instantiate(objects[11]);
-                    ammoPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
-                    ammoPref.transform.SetParent(transform);
+                    GameObject berserkPref = Instantiate(objects[11]);
+                    berserkPref.transform.position = new Vector3(i * gridSize + gridSize / 2f, j * gridSize + gridSize / 2f);
+                    berserkPref.transform.SetParent(transform);
                 }
             }
         }
@@ -196,7 +196,7 @@ public class Grid : MonoBehaviour
         int randomPower = UnityEngine.Random.Range(0, maxPower);
         randomPower = Mathf.Clamp(randomPower, 0, levelHandler.instance.enemiesList.Count - 1);
         Assets.Scripts.Helper.Enemy newEnemy = levelHandler.instance.enemiesList[randomPower];
-        enemyPref.GetComponent<SpriteRenderer>().color = new Color(1f, 1 - (float)randomPower / (float)levelHandler.instance.enemiesList.Count, 1 - (float)randomPower / (float)levelHandler.instance.enemiesList.Count);
+        enemyPref.GetComponent<SpriteRenderer>().color = new Color(1f, 1 - (float)randomPower / levelHandler.instance.enemiesList.Count, 1 - (float)randomPower / levelHandler.instance.enemiesList.Count);
         enemyHandler script = enemyPref.GetComponent<enemyHandler>();
         script.nr.text = newEnemy.nr.ToString();
         script.HP = newEnemy.hp;
