@@ -42,10 +42,10 @@ public class GamePlayManager : MonoBehaviour
             currentLevel = levelHandler.instance.currentLevel;
             // Hero and weapon choices are stored from 1, while the prefab and stat lists are
             // indexed from 0, hence the minus one.
-            GameObject go = Instantiate(levelHandler.instance.heroPrefabs[PlayerPrefsHandler.GetCurrentHero() - 1]) as GameObject;
+            GameObject go = Instantiate(levelHandler.instance.heroPrefabs[PlayerPrefsHandler.GetCurrentHero() - 1]);
             // Adding half of Vector3.one puts the hero at the centre of the start cell, not at its
             // corner.
-            go.transform.position = new Vector3(levelHandler.instance.levels[levelHandler.instance.currentLevel].startPoint.x, levelHandler.instance.levels[levelHandler.instance.currentLevel].startPoint.y) + Vector3.one * 1 / 2;
+            go.transform.position = new Vector3(levelHandler.instance.levels[levelHandler.instance.currentLevel].startPoint.x, levelHandler.instance.levels[levelHandler.instance.currentLevel].startPoint.y) + Vector3.one / 2;
 
             int heroNr = PlayerPrefsHandler.GetCurrentHero();
             Hero actHero = levelHandler.instance.heroList[heroNr - 1];
@@ -147,12 +147,10 @@ public class GamePlayManager : MonoBehaviour
         // The best entry before this run, taken before the contender is added, so the overall
         // totals can later replace exactly this value.
         highscorePos pos = hps[0];
-        highscorePos temponar = new highscorePos();
-        int scoreContender = UIAccess.instance.points;
-        float timeContender = UIAccess.instance.timeCurrent;
-        temponar.score = scoreContender;
-        temponar.time = timeContender;
-        hps.Add(temponar);
+        highscorePos contender = new highscorePos();
+        contender.score = UIAccess.instance.points;
+        contender.time = UIAccess.instance.timeCurrent;
+        hps.Add(contender);
         hps.Sort();
         // After adding the contender the list has 11 entries; dropping the last keeps ten slots,
         // so whichever entry sorts last falls out.
