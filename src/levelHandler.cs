@@ -55,11 +55,11 @@ public class levelHandler : MonoBehaviour
     {
         if (enemiesList.Count == 0)
         {
-            TextAsset heroesTXTs = Resources.Load<TextAsset>("enemies");
-            string[] heroesTXT = heroesTXTs.text.Split('\r');
-            foreach (string heroTXT in heroesTXT)
+            TextAsset enemiesTXTs = Resources.Load<TextAsset>("enemies");
+            string[] enemiesTXT = enemiesTXTs.text.Split('\r');
+            foreach (string enemyTXT in enemiesTXT)
             {
-                string t = heroTXT.Replace("\n", string.Empty);
+                string t = enemyTXT.Replace("\n", string.Empty);
                 string[] c = t.Split(',');
                 // Enemy lines hold five fields instead of six.
                 instance.enemiesList.Add(new Enemy(int.Parse(c[0]), int.Parse(c[1]), float.Parse(c[2], CultureInfo.InvariantCulture), int.Parse(c[3]), int.Parse(c[4])));
@@ -139,8 +139,8 @@ public class levelHandler : MonoBehaviour
     void Start()
     {
         // Only a lone levelHandler is kept across scene loads. Any extra copy is destroyed.
-        int numGMs = FindObjectsOfType<levelHandler>().Length;
-        if (numGMs == 1)
+        int numHandlers = FindObjectsOfType<levelHandler>().Length;
+        if (numHandlers == 1)
             DontDestroyOnLoad(gameObject);
         else
         {
