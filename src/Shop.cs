@@ -9,8 +9,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using listComparer = Shop.listComparer;
-using Object = System.Object;
 
 /// <summary>
 /// Shop panel that builds a single-row card list of heroes or weapons from Resources. Buy and
@@ -146,32 +144,32 @@ public class Shop : MonoBehaviour
     {
         foreach (Transform child in listParent)
             Destroy(child.gameObject);
-        foreach (var h in levelHandler.instance.weaponList)
+        foreach (var weapon in levelHandler.instance.weaponList)
         {
             var go = Instantiate(weaponPosition);
-            go.GetComponent<Image>().sprite = weaponListLocal[FindPosOnSpriteListW(h.nr)];
-            go.transform.GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = h.price.ToString();
-            go.transform.GetChild(1).gameObject.GetComponent<TextMeshProUGUI>().text = "AMMO:" +h.ammoMax.ToString();
-            go.transform.GetChild(2).gameObject.GetComponent<TextMeshProUGUI>().text = "POWER:" + h.power.ToString();
-            go.transform.GetChild(3).gameObject.GetComponent<TextMeshProUGUI>().text = "SPEED:" + h.speed.ToString();
-            go.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(() => OnBuyButtonClick(h));
+            go.GetComponent<Image>().sprite = weaponListLocal[FindPosOnSpriteListW(weapon.nr)];
+            go.transform.GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = weapon.price.ToString();
+            go.transform.GetChild(1).gameObject.GetComponent<TextMeshProUGUI>().text = "AMMO:" +weapon.ammoMax.ToString();
+            go.transform.GetChild(2).gameObject.GetComponent<TextMeshProUGUI>().text = "POWER:" + weapon.power.ToString();
+            go.transform.GetChild(3).gameObject.GetComponent<TextMeshProUGUI>().text = "SPEED:" + weapon.speed.ToString();
+            go.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(() => OnBuyButtonClick(weapon));
 
-            if (PlayerPrefsHandler.GetOverallStars() < h.starsReq)
+            if (PlayerPrefsHandler.GetOverallStars() < weapon.starsReq)
             {
                     go.transform.GetChild(4).GetComponent<Button>().interactable = false;
-                    go.transform.GetChild(4).GetComponentInChildren<Text>().text = "Need " + h.starsReq +" stars";
+                    go.transform.GetChild(4).GetComponentInChildren<Text>().text = "Need " + weapon.starsReq +" stars";
             }
             // Weapon ownership is read from PlayerPrefs on every rebuild, whereas heroes use
             // h.owned.
-            if (PlayerPrefsHandler.GetOwnedWeapon(h.nr))
+            if (PlayerPrefsHandler.GetOwnedWeapon(weapon.nr))
             {
                 go.transform.GetChild(4).GetComponentInChildren<Text>().text = "Select";
                 go.transform.GetChild(4).GetComponent<Button>().interactable = true;
                 go.transform.GetChild(4).GetComponent<Button>().onClick.RemoveAllListeners();
-                go.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(() => OnSelectButtonClick(h));
+                go.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(() => OnSelectButtonClick(weapon));
             }
 
-            if (h.nr == PlayerPrefsHandler.GetCurrentWeapon())
+            if (weapon.nr == PlayerPrefsHandler.GetCurrentWeapon())
             {
                 go.transform.GetChild(4).GetComponentInChildren<Text>().text = "Selected";
                 go.transform.GetChild(4).GetComponent<Button>().interactable =false;
@@ -180,16 +178,16 @@ public class Shop : MonoBehaviour
             go.transform.SetParent(listParent);
         }
     }
-    public void OnBuyButtonClick(Hero k)
+    public void OnBuyButtonClick(Hero hero)
     {
         // Gold equal to the price is enough and leaves zero. Stars are checked only through the
         // disabled button.
-        if (PlayerPrefsHandler.GetOverallGold() >= k.price)
+        if (PlayerPrefsHandler.GetOverallGold() >= hero.price)
         {
-            PlayerPrefsHandler.SetNewHero(k.nr);
-            PlayerPrefsHandler.SetOverallGold(PlayerPrefsHandler.GetOverallGold() - k.price);
+            PlayerPrefsHandler.SetNewHero(hero.nr);
+            PlayerPrefsHandler.SetOverallGold(PlayerPrefsHandler.GetOverallGold() - hero.price);
             overallGold.text = PlayerPrefsHandler.GetOverallGold().ToString();
-            k.owned = true;
+            hero.owned = true;
             // Rebuilding redraws the bought card with Select.
             CleanAllHero();
         }
@@ -201,20 +199,20 @@ public class Shop : MonoBehaviour
         CleanAllHero();
 
     }
-    public void OnBuyButtonClick(Weapon k)
+    public void OnBuyButtonClick(Weapon weapon)
     {
-        if (PlayerPrefsHandler.GetOverallGold() >= k.price)
+        if (PlayerPrefsHandler.GetOverallGold() >= weapon.price)
         {
-            PlayerPrefsHandler.SetNewWeapon(k.nr);
-            PlayerPrefsHandler.SetOverallGold(PlayerPrefsHandler.GetOverallGold() - k.price);
+            PlayerPrefsHandler.SetNewWeapon(weapon.nr);
+            PlayerPrefsHandler.SetOverallGold(PlayerPrefsHandler.GetOverallGold() - weapon.price);
             overallGold.text = PlayerPrefsHandler.GetOverallGold().ToString();
-            k.owned = true;
+            weapon.owned = true;
             CleanAllWeapons();
         }
     }
-    public void OnSelectButtonClick(Weapon h)
+    public void OnSelectButtonClick(Weapon weapon)
     {
-        PlayerPrefsHandler.SetCurrenWeapon(h.nr);
+        PlayerPrefsHandler.SetCurrenWeapon(weapon.nr);
         CleanAllWeapons();
 
     }
@@ -231,9 +229,9 @@ public class Shop : MonoBehaviour
                 var row = l.Split(',');
 
                 // Weapon rows also need six columns, all parsed as int.
-                var hero = new Weapon(int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[2]), int.Parse(row[3]), int.Parse(row[4]), int.Parse(row[5]));
-                hero.owned = PlayerPrefsHandler.GetOwnedWeapon(hero.nr);
-                levelHandler.instance.weaponList.Add(hero);
+                var weapon = new Weapon(int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[2]), int.Parse(row[3]), int.Parse(row[4]), int.Parse(row[5]));
+                weapon.owned = PlayerPrefsHandler.GetOwnedWeapon(weapon.nr);
+                levelHandler.instance.weaponList.Add(weapon);
 
             }
         }
