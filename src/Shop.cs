@@ -212,7 +212,7 @@ public class Shop : MonoBehaviour
     }
     public void OnSelectButtonClick(Weapon weapon)
     {
-        PlayerPrefsHandler.SetCurrenWeapon(weapon.nr);
+        PlayerPrefsHandler.SetCurrentWeapon(weapon.nr);
         CleanAllWeapons();
 
     }

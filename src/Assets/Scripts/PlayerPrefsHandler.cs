@@ -17,7 +17,7 @@ namespace Assets.Scripts
     public static int GetLevelGold ( int rankNr, int levelNr)
     {
       // The key is the rank, then "level_", then the level; e.g. rank 1, level 3 gives "1level_3".
-      // ShopPanel reads the same key for rank 1.
+      // LevelChoicePanel reads the same key for rank 1.
       return( PlayerPrefs.GetInt(rankNr + "level_" + levelNr));
     }
     public static int GetOverallStars ()
@@ -35,10 +35,10 @@ namespace Assets.Scripts
     }
     public static int GetCurrentHero()
     {
-      int cnt = PlayerPrefs.GetInt("Hero");
+      int nr = PlayerPrefs.GetInt("Hero");
       // When no current hero is stored, hero 1 becomes the default and is saved. Storing 0 through
       // SetCurrentHero therefore reads back as 1.
-      if (cnt == 0)
+      if (nr == 0)
           PlayerPrefs.SetInt("Hero",1);  
       return PlayerPrefs.GetInt("Hero");
     }
@@ -49,9 +49,9 @@ namespace Assets.Scripts
     }
     public static int GetCurrentWeapon()
     {
-      int cnt = PlayerPrefs.GetInt("Weapon");
+      int nr = PlayerPrefs.GetInt("Weapon");
       // Same default rule as the hero: 0 becomes weapon 1.
-      if (cnt == 0)
+      if (nr == 0)
           PlayerPrefs.SetInt("Weapon",1);  
       return PlayerPrefs.GetInt("Weapon");
     }
@@ -74,7 +74,7 @@ namespace Assets.Scripts
       PlayerPrefs.SetInt("Hero"+nr,1);
     }
 
-    public static void SetCurrenWeapon(int nr)
+    public static void SetCurrentWeapon(int nr)
     {
       PlayerPrefs.SetInt("Weapon",nr);
     }
