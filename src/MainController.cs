@@ -42,7 +42,6 @@ public class MainController : MonoBehaviour
         objects = Resources.LoadAll("Editor");
         foreach(var o in objects)
         {
-            System.Type type = o.GetType();
             if (o.GetType() != typeof(Texture2D))
             {
                 unityObjects.Add(int.Parse(o.name), o);

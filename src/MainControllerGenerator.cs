@@ -56,7 +56,6 @@ public class MainControllerGenerator : MonoBehaviour
         objects = Resources.LoadAll("Editor");
         foreach (var o in objects)
         {
-            System.Type type = o.GetType();
             if (o.GetType() != typeof(Texture2D))
             {
                 unityObjects.Add(int.Parse(o.name), o);
@@ -129,26 +128,26 @@ public class MainControllerGenerator : MonoBehaviour
                 {
                     // The upper bound is the sum of all weights including none, so the cases below
                     // split that range by cumulative weight.
-                    float dd = UnityEngine.Random.Range(0, goldChance + bootsChance + berserkChance + timerChance + enemyChance + ammoChance + none);
-                    if (dd < goldChance)
+                    float roll = UnityEngine.Random.Range(0, goldChance + bootsChance + berserkChance + timerChance + enemyChance + ammoChance + none);
+                    if (roll < goldChance)
                     {
                         ReferenceMap[i, j] = FieldType.Coin;
                     }
-                    else if (dd < goldChance + bootsChance)
+                    else if (roll < goldChance + bootsChance)
                     {
                         ReferenceMap[i, j] = FieldType.Boots;
                     }
-                    else if (dd < goldChance + bootsChance + timerChance)
+                    else if (roll < goldChance + bootsChance + timerChance)
                     {
                         ReferenceMap[i, j] = FieldType.Timer;
                     }
-                    else if (dd < goldChance + bootsChance + timerChance + enemyChance)
+                    else if (roll < goldChance + bootsChance + timerChance + enemyChance)
                     {
                         ReferenceMap[i, j] = FieldType.Enemy;
-                    }else if (dd < goldChance + bootsChance + timerChance + enemyChance + berserkChance)
+                    }else if (roll < goldChance + bootsChance + timerChance + enemyChance + berserkChance)
                     {
                         ReferenceMap[i, j] = FieldType.Berserk;
-                    }else if(dd < goldChance + bootsChance + timerChance + enemyChance + berserkChance + ammoChance)
+                    }else if(roll < goldChance + bootsChance + timerChance + enemyChance + berserkChance + ammoChance)
                     {
                         ReferenceMap[i, j] = FieldType.Ammo;
                     }
@@ -370,7 +369,6 @@ public class MainControllerGenerator : MonoBehaviour
         objects = Resources.LoadAll("Editor");
         foreach (var o in objects)
         {
-            System.Type type = o.GetType();
             if (o.GetType() != typeof(Texture2D))
             {
                 unityObjects.Add(int.Parse(o.name), o);
@@ -397,28 +395,28 @@ public class MainControllerGenerator : MonoBehaviour
                 {
                     // Unlike the first level, this roll is in [0, 1), so the weights here act as
                     // plain probabilities and the remainder stays floor.
-                    float dd = UnityEngine.Random.Range(0.0f, 1.0f);
-                    if (dd < goldChance)
+                    float roll = UnityEngine.Random.Range(0.0f, 1.0f);
+                    if (roll < goldChance)
                     {
                         ReferenceMap[i, j] = FieldType.Coin;
                     }
-                    else if (dd < goldChance + bootsChance)
+                    else if (roll < goldChance + bootsChance)
                     {
                         ReferenceMap[i, j] = FieldType.Boots;
                     }
-                    else if (dd < goldChance + bootsChance + timerChance)
+                    else if (roll < goldChance + bootsChance + timerChance)
                     {
                         ReferenceMap[i, j] = FieldType.Timer;
                     }
-                    else if (dd < goldChance + bootsChance + timerChance + enemyChance)
+                    else if (roll < goldChance + bootsChance + timerChance + enemyChance)
                     {
                         ReferenceMap[i, j] = FieldType.Enemy;
                     }
-                    else if (dd < goldChance + bootsChance + timerChance + enemyChance + berserkChance)
+                    else if (roll < goldChance + bootsChance + timerChance + enemyChance + berserkChance)
                     {
                         ReferenceMap[i, j] = FieldType.Berserk;
                     }
-                    else if (dd < goldChance + bootsChance + timerChance + enemyChance + berserkChance + ammoChance)
+                    else if (roll < goldChance + bootsChance + timerChance + enemyChance + berserkChance + ammoChance)
                     {
                         ReferenceMap[i, j] = FieldType.Ammo;
                     }
