@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// While the pointer is over this arrow, turnLeft is true and the player moves left.
+/// While the pointer is over this arrow, held is true and the player moves left.
 /// </summary>
 public class arrowLeft : MonoBehaviour,IPointerEnterHandler, IPointerExitHandler
 {
     public static arrowLeft instance;
 
-    public bool turnLeft =false;
+    public bool held =false;
     // Start is called before the first frame update
     void Start()
     {
@@ -20,19 +20,19 @@ public class arrowLeft : MonoBehaviour,IPointerEnterHandler, IPointerExitHandler
     {
         // Left is called every frame while the arrow is held and input is allowed, not once per
         // press.
-        if (PlayerController.allowInput && turnLeft)
+        if (PlayerController.allowInput && held)
         {
             PlayerController.instance.Left();
         }
     }
     public void OnPointerEnter(PointerEventData eventData)
     {
-        turnLeft = true;
+        held = true;
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        turnLeft = false;
+        held = false;
     }
 
 }

@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// While the pointer is over this arrow, turnLeft is true and the player moves right.
+/// While the pointer is over this arrow, held is true and the player moves right.
 /// </summary>
 public class arrowRight : MonoBehaviour,IPointerEnterHandler, IPointerExitHandler
 {
     public static arrowRight instance;
 
-    public bool turnLeft =false;
+    public bool held =false;
     // Start is called before the first frame update
     void Start()
     {
@@ -20,19 +20,19 @@ public class arrowRight : MonoBehaviour,IPointerEnterHandler, IPointerExitHandle
     {
         // Right is called every frame while the arrow is held and input is allowed, not once per
         // press.
-        if (PlayerController.allowInput && turnLeft)
+        if (PlayerController.allowInput && held)
         {
             PlayerController.instance.Right();
         }
     }
     public void OnPointerEnter(PointerEventData eventData)
     {
-        turnLeft = true;
+        held = true;
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        turnLeft = false;
+        held = false;
     }
 
 }

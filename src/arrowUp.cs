@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class arrowUp : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
     public static arrowUp instance;
-    public bool turnLeft;
+    public bool held;
     // Start is called before the first frame update
     void Start()
     {
@@ -18,7 +18,7 @@ public class arrowUp : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         {
             // While the pointer stays over this control, Up() is called every frame, so holding it
             // repeats the action.
-            if (turnLeft)
+            if (held)
             {
                 PlayerController.instance.Up();
             }
@@ -27,12 +27,12 @@ public class arrowUp : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        turnLeft = true;
+        held = true;
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        turnLeft = false;
+        held = false;
     }
 
 }
