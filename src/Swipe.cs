@@ -2,11 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// Turns a mouse drag or touch drag into one PlayerController move once it travels more than 100
-/// pixels. fingerUp holds the press position and fingerDown the latest one.
+/// pixels. swipeStart holds the press position and swipeEnd the latest one.
 /// </summary>
 public class Swipe : MonoBehaviour
 {
-    Vector2 fingerDown, fingerUp;
+    Vector2 swipeEnd, swipeStart;
     public bool detectSwipeOnlyAfterRelease = true;
     Vector2 deltaSwipe = new Vector2();
     void Update()
@@ -14,12 +14,12 @@ public class Swipe : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             // Both points start at the press position, so the delta starts at zero.
-            fingerDown = Input.mousePosition;
-            fingerUp = Input.mousePosition;
+            swipeEnd = Input.mousePosition;
+            swipeStart = Input.mousePosition;
         }
         if (Input.GetMouseButtonUp(0))
         {
-            fingerDown = Input.mousePosition;
+            swipeEnd = Input.mousePosition;
             checkSwipe();
         }
         // Detect touch begin
@@ -27,15 +27,15 @@ public class Swipe : MonoBehaviour
         {
             if (touch.phase == TouchPhase.Began)
             {
-                fingerUp = touch.position;
-                fingerDown = touch.position;
+                swipeStart = touch.position;
+                swipeEnd = touch.position;
             }
             // Detect move
             if (touch.phase == TouchPhase.Moved && !detectSwipeOnlyAfterRelease)
             {
                 // With detectSwipeOnlyAfterRelease off, every move frame is checked, so one long
                 // drag can fire several moves.
-                fingerDown = touch.position;
+                swipeEnd = touch.position;
 
                 checkSwipe();
             }
@@ -43,7 +43,7 @@ public class Swipe : MonoBehaviour
             //Detect end
             if (touch.phase == TouchPhase.Ended)
             {
-                fingerDown = touch.position;
+                swipeEnd = touch.position;
                 checkSwipe();
             }
             
@@ -52,8 +52,8 @@ public class Swipe : MonoBehaviour
 
     void checkSwipe()
     {
-        deltaSwipe.x = fingerDown.x - fingerUp.x;
-        deltaSwipe.y = fingerDown.y - fingerUp.y;
+        deltaSwipe.x = swipeEnd.x - swipeStart.x;
+        deltaSwipe.y = swipeEnd.y - swipeStart.y;
         // Shorter drags are ignored. For example, (60, 80) has magnitude 100 and does nothing.
         if (deltaSwipe.magnitude > 100)
         {
