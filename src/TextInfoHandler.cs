@@ -45,10 +45,10 @@ public class TextInfoHandler : MonoBehaviour
         myObject.GetComponent<RectTransform>().sizeDelta = new Vector2(textMesh.preferredWidth, myObject.GetComponent<RectTransform>().sizeDelta.y);
         textMesh.color = color;
         myObject.transform.SetParent(transform);
-        StartCoroutine(TextDissapear(myObject,duration));
+        StartCoroutine(TextDisappear(myObject,duration));
     }
 
-    IEnumerator TextDissapear(GameObject go, float duration)
+    IEnumerator TextDisappear(GameObject go, float duration)
     {
         var c = go.GetComponent<TextMeshProUGUI>().color;
 
