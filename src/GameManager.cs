@@ -101,9 +101,9 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void showAd(InterstitialAd test)
+    public void showAd(InterstitialAd ad)
     {
-        if(test.IsLoaded())
+        if(ad.IsLoaded())
         {
             // Time is frozen while the ad shows; InterClosed restores it.
             Time.timeScale = 0;
@@ -128,7 +128,7 @@ public class GameManager : MonoBehaviour
         interst.LoadAd(request);
     }
 
-    public void InterClosed(object k, EventArgs ea)
+    public void InterClosed(object sender, EventArgs args)
     {
         // Restores time before reloading, since timeScale survives a scene load.
         Time.timeScale = 1;
