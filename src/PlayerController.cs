@@ -355,7 +355,7 @@ public class PlayerController : MonoBehaviour
         // Respawn with full HP at the centre of the start cell. All direction state is cleared and
         // target is set to the new position, so Update does not resume the old move.
         currentHP = HP;
-        transform.position = Grid.instance.startPoint + Vector2.one*(float)Grid.instance.gridSize/2;
+        transform.position = Grid.instance.startPoint + Vector2.one*Grid.instance.gridSize/2;
         dir = Direction.zero;
         nextDir = Direction.zero;
         target = transform.position;
